@@ -95,7 +95,8 @@ namespace GpsTracer
                 m_serialPort1.Close();
             }
 
-            if (m_th != null)
+            // Called from the reader's own thread (parse on "P"), m_run false ends the loop.
+            if (m_th != null && m_th != Thread.CurrentThread)
             {
                 m_th.Abort();
                 // Nulling lets the next start build a new thread. The closed port is reopened

@@ -1,0 +1,17 @@
+using System;
+using System.Windows.Forms;
+
+namespace GpsTracer
+{
+    static class Program
+    {
+        /// <summary>
+        /// Точка входа
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.Run(new Form1());
+        }
+    }
+}
