@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -17,6 +18,7 @@ public class FormTests : IDisposable
 {
     static readonly string Dir = Path.GetDirectoryName(typeof(Form1).Assembly.Location);
     Form1 form;
+    readonly CultureInfo culture = Thread.CurrentThread.CurrentCulture;
 
     static string FilePath(string name)
     {
@@ -85,6 +87,7 @@ public class FormTests : IDisposable
     public void Dispose()
     {
         Environment.SetEnvironmentVariable("GPS_POSITIONS", null);
+        Thread.CurrentThread.CurrentCulture = culture;
         if (form == null || form.IsDisposed)
             return;
         reader r = (reader)Field("m_rTh");
@@ -119,16 +122,24 @@ public class FormTests : IDisposable
         Assert.Equal(225, form.TempS.DIR); // heading 45 - 180, wrapped
     }
 
-    [Fact]
-    public void Camera_mark_is_written_to_the_camera_file_and_to_Change_txt()
+    [Theory]
+    [InlineData("Demo:4800", "ru-RU")]
+    [InlineData("API", "en-US")]
+    public void Camera_mark_is_written_to_the_camera_file_and_to_Change_txt(string port, string culture)
     {
-        StartWithFix("Demo:4800");
+        // The API plays a fix in ddmm.mmmm form, which the mark turns into degrees.
+        string positions = Path.GetTempFileName();
+        File.WriteAllText(positions, "5457.12 05601.5 20 90\n");
+        Environment.SetEnvironmentVariable("GPS_POSITIONS", positions);
+        Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+        StartWithFix(port);
 
         Click(Panel<SelectWarnType>(), "1");
         int speed = form.TSC.SPEED;
         Click(Panel<SelectDetal>(), "+10");
         Click(Panel<SelectDetal>(), "ENTER");
 
+        Assert.InRange(form.TSC.N, 54.8, 55);
         string[] cams = File.ReadAllLines(FilePath("MSC.txt"));
         Assert.Equal("IDX,X,Y,TYPE,SPEED,DirType,Direction", cams[0]);
         speedcam row = form.ParseSpeedCam(cams[1]);
@@ -174,9 +185,12 @@ public class FormTests : IDisposable
         Assert.Contains(",65535,,", poi[5]);
     }
 
-    [Fact]
-    public void Nearby_lists_three_cameras_nearest_first_and_delete_removes_one()
+    [Theory]
+    [InlineData("ru-RU")]
+    [InlineData("en-US")]
+    public void Nearby_lists_three_cameras_nearest_first_and_delete_removes_one(string culture)
     {
+        Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
         string positions = Path.GetTempFileName();
         File.WriteAllText(positions, "55.75 37.61 30 45\n");
         Environment.SetEnvironmentVariable("GPS_POSITIONS", positions);

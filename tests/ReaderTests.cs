@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -39,15 +40,20 @@ public class ReaderTests : IDisposable
             r.stop();
         if (receiver != null)
             receiver.Kill();
+        CultureInfo.DefaultThreadCurrentCulture = null;
     }
 
-    [Fact]
-    public void Receiver_sentences_give_O_then_the_parsed_fix()
+    [Theory]
+    [InlineData("ru-RU")]
+    [InlineData("en-US")]
+    public void Receiver_sentences_give_O_then_the_parsed_fix(string culture)
     {
+        CultureInfo.DefaultThreadCurrentCulture = new CultureInfo(culture);
         string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         Directory.CreateDirectory(dir);
         File.WriteAllText(Path.Combine(dir, "nmea.txt"),
             "$GPGGA,120000,5457.12,N,05601.5,E,1,08,0.9,100.0,M,,,,*00\n" +
+            "$GPRMC,120000\n" +
             "$GPRMC,120000,V,,,,,,,010126,,,N*00\n" +
             "$GPRMC,120000,A,5457.12,N,05601.5,E,20.0,90.0,010126,,,A*00\n");
         string script = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/gps-serial.sh"));
@@ -57,13 +63,14 @@ public class ReaderTests : IDisposable
         Start(dir + "/gps").dataReceived += (sc, pr) =>
         {
             lock (got)
-                got.Add(pr == "A" ? string.Format("A {0:0.000} {1:0.000} {2} {3}", sc.N, sc.E, sc.SPEED, sc.DIR) : pr);
+                got.Add(pr == "A" ? string.Format(CultureInfo.InvariantCulture, "A {0:0.000} {1:0.000} {2} {3}", sc.N, sc.E, sc.SPEED, sc.DIR) : pr);
         };
         r.start(false);
-        Until(() => got.Contains("A 54,952 56,025 40 270"));
+        Until(() => got.Contains("A 54.952 56.025 40 270"));
 
-        // 20 knots = 37 km/h, rounded to tens; course 90 is kept 180 degrees off.
-        Assert.Equal(new[] { "O", "V" }, got.GetRange(0, 2));
+        // 20 knots = 37 km/h, rounded to tens; course 90 is kept 180 degrees off. The line cut
+        // before its status passes on no status.
+        Assert.Equal(new[] { "O", null, "V" }, got.GetRange(0, 3));
     }
 
     [Fact]

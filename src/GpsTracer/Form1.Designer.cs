@@ -98,7 +98,7 @@ namespace GpsTracer
             this.Controls.Add(this.exit);
             this.Controls.Add(this.info);
             this.Font = new System.Drawing.Font("Tahoma", 8.0F, System.Drawing.FontStyle.Regular);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.Sizable;
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "Form1";
             this.Text = "HD";
             this.Load += new System.EventHandler(this.Form1_Load);

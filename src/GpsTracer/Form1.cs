@@ -6,6 +6,7 @@ using System.IO.Ports;
 using System.Text;
 using System.Windows.Forms;
 using System.Threading;
+using System.Globalization;
 using System.Reflection;
 
 using Microsoft.WindowsMobile.Samples.Location;
@@ -611,8 +612,8 @@ namespace GpsTracer
             string[] str0 = str[0].Split(',');
 
             MSC.ID = str0[0];
-            MSC.E = double.Parse(str0[1].Replace(".", ","));
-            MSC.N = double.Parse(str0[2].Replace(".", ","));
+            MSC.E = double.Parse(str0[1].Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator));
+            MSC.N = double.Parse(str0[2].Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator));
             MSC.TYPE = int.Parse(str0[3]);
             MSC.SPEED = int.Parse(str0[4]);
             MSC.TYDIR = int.Parse(str0[5]);
@@ -943,9 +944,9 @@ namespace GpsTracer
         {
             string QQ = Convert.ToString(i);
             double Z;
-            // Relies on Convert.ToString producing a comma. Without one, k is -1 and Substring
-            // throws. "5457,12": k=4, 54 + 57.12/60.
-            int k = QQ.IndexOf(',');
+            // Convert.ToString writes the culture's decimal separator. Without one (a whole
+            // number), k is -1 and Substring throws. "5457,12": k=4, 54 + 57.12/60.
+            int k = QQ.IndexOf(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
 
             Z = double.Parse(QQ.Substring(0,k - 2));
             Z = Z + (double.Parse(QQ.Substring(k-2)) / 60);

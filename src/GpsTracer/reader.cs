@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using System.Globalization;
 using System.IO.Ports;
 
 namespace GpsTracer
@@ -190,9 +191,10 @@ namespace GpsTracer
                 } while ((poz[i - 1] >= 0) & (i < 10));
 
 
-                if (! comanda[2].Equals("A"))
+                if (! "A".Equals(comanda[2]))
                 {
-                    // A status other than "A" is passed on without updating the position.
+                    // A status other than "A", or none in a line cut before it, is passed on
+                    // without updating the position.
                     dataReceived(frgps, comanda[2]);
                     continue;
                 }
@@ -206,12 +208,13 @@ namespace GpsTracer
                     //Конвертор формата
                     frgps.ID = "0";
 
-                    // double.Parse uses the current culture, so this relies on a comma decimal
+                    // double.Parse uses the current culture, so the dot becomes its decimal
                     // separator.
-                    comanda[3] = comanda[3].Replace(".", ",");
-                    comanda[5] = comanda[5].Replace(".", ",");
-                    comanda[7] = comanda[7].Replace(".", ",");
-                    comanda[8] = comanda[8].Replace(".", ",");
+                    string ds = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+                    comanda[3] = comanda[3].Replace(".", ds);
+                    comanda[5] = comanda[5].Replace(".", ds);
+                    comanda[7] = comanda[7].Replace(".", ds);
+                    comanda[8] = comanda[8].Replace(".", ds);
 
                     if (comanda[7].Length == 0)
                         comanda[7] = "0";
