@@ -27,7 +27,7 @@ namespace GpsTracer
         /// included.
         /// </summary>
         private String m_port = "API";
-        private String m_ports = "9600";
+        private String m_baudRate = "9600";
         private Boolean m_isRunning = true;
         private Boolean m_isDemoMode;
 
@@ -159,7 +159,7 @@ namespace GpsTracer
 
                 StreamReader sr = new StreamReader(ConfFile, Encoding.Default);
                 // The first line is "port:baud", for example "COM4:4800". "API" alone leaves
-                // m_ports empty. Replace strips the literal text backslash-n, not a line break.
+                // m_baudRate empty. Replace strips the literal text backslash-n, not a line break.
                 m_port = sr.ReadLine().Replace("\\n", "");
                 // The second line replaces the camera file path.
                 MyOutFile = sr.ReadLine().Replace("\\n", "");
@@ -167,10 +167,10 @@ namespace GpsTracer
 
                 string[] str = m_port.Split(':');
                 m_port = str[0];
-                m_ports = "";
+                m_baudRate = "";
                 if (str.GetLength(0) > 1)
                 {
-                    m_ports = str[1];
+                    m_baudRate = str[1];
                 }
 
                 //тут комми потоки
@@ -179,7 +179,7 @@ namespace GpsTracer
             }
             else
             {
-                WinConfig = new config(Res, m_port, m_ports, MyOutFile, ConfFile);
+                WinConfig = new config(Res, m_port, m_baudRate, MyOutFile, ConfFile);
                 this.Controls.Add(WinConfig);
 
                 WinType.Visible = false;
@@ -232,7 +232,7 @@ namespace GpsTracer
             }
         
 
-            m_rTh = new reader(m_port, m_ports);
+            m_rTh = new reader(m_port, m_baudRate);
 
             //Событие девайса
             m_rTh.dataReceived += new reader.DataReceivedEventHandler(parse);
@@ -293,7 +293,7 @@ namespace GpsTracer
 
             if (ok == "P")
             {
-                MessageBox.Show("Не могу открыть " + m_port + ":" + m_ports);
+                MessageBox.Show("Не могу открыть " + m_port + ":" + m_baudRate);
                 if (m_rTh != null)
                 {
                     m_rTh.stop();
@@ -371,7 +371,7 @@ namespace GpsTracer
         /// </summary>
         private void config_b(object sender, EventArgs e)
         {
-            WinConfig = new config(Res, m_port, m_ports, MyOutFile, ConfFile);
+            WinConfig = new config(Res, m_port, m_baudRate, MyOutFile, ConfFile);
             this.Controls.Add(WinConfig);
 
             WinType.Visible = false;

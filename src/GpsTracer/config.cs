@@ -17,10 +17,10 @@ namespace GpsTracer
 
         private String confFile;
         private ComboBox cport;
-        private TextBox tports;
+        private TextBox tbaudRate;
         private TextBox tfile;
 
-        public config(Byte r, String port, String ports, String outFile, String confFile)
+        public config(Byte r, String port, String baudRate, String outFile, String confFile)
         {
             this.confFile = confFile;
             this.Location = new Point(0, 0);
@@ -37,15 +37,15 @@ namespace GpsTracer
             this.cport.Items.AddRange(new Object[] { "API", "Demo" });
             this.cport.Text = port;
 
-            Label lports = new Label();
-            lports.Location = new Point(0, 40 * r);
-            lports.Size = new Size(80 * r, 40 * r);
-            lports.Text = "Скорость";
+            Label lbaudRate = new Label();
+            lbaudRate.Location = new Point(0, 40 * r);
+            lbaudRate.Size = new Size(80 * r, 40 * r);
+            lbaudRate.Text = "Скорость";
 
-            this.tports = new TextBox();
-            this.tports.Location = new Point(80 * r, 40 * r);
-            this.tports.Size = new Size(160 * r, 40 * r);
-            this.tports.Text = ports;
+            this.tbaudRate = new TextBox();
+            this.tbaudRate.Location = new Point(80 * r, 40 * r);
+            this.tbaudRate.Size = new Size(160 * r, 40 * r);
+            this.tbaudRate.Text = baudRate;
 
             Label lfile = new Label();
             lfile.Location = new Point(0, 80 * r);
@@ -65,8 +65,8 @@ namespace GpsTracer
 
             this.Controls.Add(lport);
             this.Controls.Add(this.cport);
-            this.Controls.Add(lports);
-            this.Controls.Add(this.tports);
+            this.Controls.Add(lbaudRate);
+            this.Controls.Add(this.tbaudRate);
             this.Controls.Add(lfile);
             this.Controls.Add(this.tfile);
             this.Controls.Add(bsave);
@@ -77,7 +77,7 @@ namespace GpsTracer
             // Form1_Load читает первую строку как "порт:скорость", вторую как файл камер.
             using (StreamWriter sw = new StreamWriter(confFile, false, Encoding.Default))
             {
-                sw.WriteLine(cport.Text + ":" + tports.Text);
+                sw.WriteLine(cport.Text + ":" + tbaudRate.Text);
                 sw.WriteLine(tfile.Text);
             }
             Save();

@@ -29,7 +29,7 @@ namespace GpsTracer
         private static SerialPort m_serialPort1;
         public static string str;
         private static string m_port;
-        private static string m_ports;
+        private static string m_baudRate;
         private static bool m_demo;
  
         
@@ -38,10 +38,10 @@ namespace GpsTracer
         /// </summary>
         Queue<double> que = new Queue<double>();
 
-        public reader(string port,string ports)
+        public reader(string port,string baudRate)
         {
             m_port =port;
-            m_ports=ports;
+            m_baudRate=baudRate;
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace GpsTracer
 
                     m_serialPort1 = new SerialPort(m_port);
                     // Int32.Parse throws if the baud text is empty or not a number.
-                    m_serialPort1.BaudRate = Int32.Parse(m_ports);
+                    m_serialPort1.BaudRate = Int32.Parse(m_baudRate);
                     
                     // Set the read/write timeouts
                     m_serialPort1.ReadTimeout = 1000;
