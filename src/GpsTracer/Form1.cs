@@ -50,7 +50,7 @@ namespace GpsTracer
 
 
         System.Collections.ArrayList SCMEM = new System.Collections.ArrayList();
-        System.Collections.SortedList my = new System.Collections.SortedList();
+        System.Collections.SortedList nearest = new System.Collections.SortedList();
 
         Queue<double> aque = new Queue<double>();
         public Boolean conf = false;
@@ -216,13 +216,13 @@ namespace GpsTracer
         {
             //настройка событий элементов и визуалки
 
-            UserControl1.MyRET += new UserControl1.MyClick(sp_sp);
+            UserControl1.MyRET += new UserControl1.MyClick(sp_Delete);
 
-            SelectWarnType.MyClick += new SelectWarnType.ClickSelectType(cl);
+            SelectWarnType.MyClick += new SelectWarnType.ClickSelectType(WarnType_Click);
             SelectDetal.Save += new SelectDetal.ClickSave(Brecord_Click);
             SelectPOI.Save += new SelectPOI.ClickSave(POI_Save);
 
-            SelectZas.MyClick += new SelectZas.ClickSelectType(cl);
+            SelectZas.MyClick += new SelectZas.ClickSelectType(WarnType_Click);
 
             // An output path starting with "C:", in any case, selects demo mode. The path must be
             // at least two characters.
@@ -517,7 +517,7 @@ namespace GpsTracer
         {
 
             int Distantion, ii;
-            my.Clear();
+            nearest.Clear();
 
             speedcam SCMM = new speedcam();
 
@@ -532,22 +532,22 @@ namespace GpsTracer
 
                     // Once more than ten entries are held, the one with the largest distance is
                     // dropped before adding, whatever the new distance.
-                    if (my.Count > 10)
-                        my.RemoveAt(my.Count - 1);
+                    if (nearest.Count > 10)
+                        nearest.RemoveAt(nearest.Count - 1);
   
                     
                     // SortedList keys must be unique, so equal distances are bumped by one metre.
                     // The shown distance can be off by that much.
-                    while (my.ContainsKey(Distantion))
+                    while (nearest.ContainsKey(Distantion))
                     {
                         Distantion++;
                     }                  
-                    my.Add(Distantion, SCMM);
+                    nearest.Add(Distantion, SCMM);
                 }
             }
 
             ii = 3;
-            ii = my.Count;
+            ii = nearest.Count;
             if (ii > 3)
                 ii = 3;
 
@@ -557,15 +557,15 @@ namespace GpsTracer
                 if (this.Controls.Contains(spd[i]))
                     this.Controls.Remove(spd[i]);
 
-                SCMM = (speedcam)my.GetByIndex(i);
-                spd[i] = new UserControl1(Convert.ToInt32(my.GetKey(i)), SCMM, TSC.DIR, Res);
+                SCMM = (speedcam)nearest.GetByIndex(i);
+                spd[i] = new UserControl1(Convert.ToInt32(nearest.GetKey(i)), SCMM, TSC.DIR, Res);
                 // Up to three nearest cameras are stacked 80*Res apart.
                 spd[i].Location = new Point(0, i * 80 * Res);
                 this.Controls.Add(spd[i]);
   
 
             }
-            my.Clear();
+            nearest.Clear();
         }
 
 
@@ -628,7 +628,7 @@ namespace GpsTracer
         }
 
 
-        public void sp_sp(speedcam ss)
+        public void sp_Delete(speedcam ss)
         {
             
             
@@ -647,7 +647,7 @@ namespace GpsTracer
         /// При нажатии на кнопки выбора типа симхвола на предупрежденге
         /// </summary>
         /// <param name="i"></param>
-        public void cl(Byte i)
+        public void WarnType_Click(Byte i)
         {
             switch (i)
             {

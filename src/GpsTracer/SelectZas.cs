@@ -22,7 +22,7 @@ namespace GpsTracer
 
         private void b_Click(object sender, EventArgs e)
         {
-            // Form1.cl не скрывает эту панель, а она лежит поверх панели детализации.
+            // Form1.WarnType_Click не скрывает эту панель, а она лежит поверх панели детализации.
             this.Visible = false;
             MyClick((Byte)((Button)sender).Tag);
         }
