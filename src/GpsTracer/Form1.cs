@@ -352,10 +352,9 @@ namespace GpsTracer
                 TSC.E = convertformat(TSC.E);
             }
 
-            DateTime TSDT = DateTime.UtcNow;
             // The ID is UTC to the second, 12 characters, for example "yyMMddHHmmss". POI_Save
             // uses its first 8 as the name.
-            TSC.ID = TSDT.ToString("yyMMddHHmmss");
+            TSC.ID = DateTime.UtcNow.ToString("yyMMddHHmmss");
 
             if (m_port != "API")
             {
@@ -488,7 +487,6 @@ namespace GpsTracer
         /// </summary>
         public void readspeedcamfromfile()
         {
-            speedcam SCMM = new speedcam();
             string line;
 
             SCMEM.Clear();
@@ -502,8 +500,7 @@ namespace GpsTracer
                     while (sr.Peek() >= 0)
                     {
                         line = sr.ReadLine();
-                        SCMM = ParseSpeedCam(line);
-                        SCMEM.Add(SCMM);
+                        SCMEM.Add(ParseSpeedCam(line));
                     }
                     sr.Close();
                 }
@@ -546,7 +543,6 @@ namespace GpsTracer
                 }
             }
 
-            ii = 3;
             ii = nearest.Count;
             if (ii > 3)
                 ii = 3;
@@ -579,9 +575,6 @@ namespace GpsTracer
         /// <returns></returns>
         public int Difm(double E1, double N1, double E2, double N2)
         {
-            double L = 0;
-            int LL = 0;
-
             // Points more than 0.1 degree apart on either axis get 10000, which is beyond the 1000
             // m filter.
             if (Math.Abs(N1 - N2) > 0.1)
@@ -593,9 +586,7 @@ namespace GpsTracer
             // Flat-earth approximation with 111300 m per degree. Longitude is scaled by the cosine
             // of the mean latitude, because (N1+N2)*PI/360 is that mean in radians. At latitude
             // 60, 0.002 degrees east is 0.002*0.5*111300, about 111 m.
-            L = 111300 * Math.Sqrt(Math.Pow((N2 - N1), 2) + Math.Pow(((E2 - E1) * Math.Cos(((N2 + N1)) * Math.PI / 360)), 2));
-            LL = Convert.ToInt32(L);
-            return LL;
+            return Convert.ToInt32(111300 * Math.Sqrt(Math.Pow((N2 - N1), 2) + Math.Pow(((E2 - E1) * Math.Cos(((N2 + N1)) * Math.PI / 360)), 2)));
         }
 
         /// <summary>

@@ -231,7 +231,7 @@ namespace GpsTracer
                     frgps.E = frgps.E + (double.Parse(comanda[5].Substring(3)) / 60);
 
                     // Knots to km/h: 20 knots gives 37.
-                    frgps.SPEED = Convert.ToInt16(1.852 * float.Parse(comanda[7])); ;
+                    frgps.SPEED = Convert.ToInt16(1.852 * float.Parse(comanda[7]));
 
                     frgps.DIR = Convert.ToInt16(double.Parse(comanda[8]));
                     // Stored 180 degrees off the course. Course 90 becomes -90 and is wrapped to
